@@ -1,0 +1,2 @@
+<%@ Page Language="C#" %>
+mobile page <%= Request.Url.Query %>
