@@ -59,16 +59,15 @@ namespace EPiServer.Research
                         string rewritePath = e.Url.Path;
                         int lastSlash = rewritePath.LastIndexOf('/');
                         // Keeps the trailing slash. For "/a/page.aspx" with folder "m" this gives
-                        // "/a/", and the file checked is "/a/m//page.aspx".
+                        // "/a/", and the file checked is "/a/m/page.aspx".
                         string renderingPath = rewritePath.Substring(0, lastSlash + 1);
-                        string viewPath = HttpContext.Current.Server.MapPath(renderingPath + RenderRules[key] + "/" + rewritePath.Substring(lastSlash));
+                        string viewPath = HttpContext.Current.Server.MapPath(renderingPath + RenderRules[key] + "/" + rewritePath.Substring(lastSlash + 1));
 
                         if (File.Exists(viewPath))
                         {
-                            // Replaces every occurrence of the file segment in the whole address,
-                            // including any in the query, not just the last one. "/a/page.aspx"
-                            // becomes "/a/m/page.aspx".
-                            e.Url.Uri = new Uri(e.Url.Uri.AbsoluteUri.Replace(rewritePath.Substring(lastSlash), "/" + RenderRules[key] + "/" + rewritePath.Substring(lastSlash)));
+                            // Moves only the path, keeping the query. "/a/page.aspx" becomes
+                            // "/a/m/page.aspx".
+                            e.Url.Uri = new Uri(e.Url.Uri, renderingPath + RenderRules[key] + "/" + rewritePath.Substring(lastSlash + 1) + e.Url.Uri.Query);
                             break;
                         }
                     }
