@@ -31,12 +31,13 @@ namespace EPiServer.Research
 
             RenderRules = new Dictionary<Regex, string>();
 
+            if (MultiRenderingSection.Instance == null)
+                return;
+
             foreach (RenderingElement rendering in MultiRenderingSection.Instance.Renderings)
             {
                 RenderRules.Add(new Regex(rendering.UserAgent), rendering.Name);
             }
-
-            string userAgent = HttpContext.Current.Request.UserAgent;
         }
 
         private static void UrlRewriteModule_HttpRewriteInit(object sender, UrlRewriteEventArgs e)

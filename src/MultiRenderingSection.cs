@@ -36,7 +36,7 @@ namespace EPiServer.Research {
 
         protected override string ElementName {
             get {
-                return "renderings";
+                return "rendering";
             }
         }
 

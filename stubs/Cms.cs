@@ -39,10 +39,18 @@ namespace EPiServer.Configuration
         }
     }
 
-    /// <summary>Each element is its own key, so the elements stay in the order written.</summary>
+    /// <summary>
+    /// Each element is its own key, so the elements stay in the order written. A basic map: its
+    /// entries are the elements named ElementName, with no add, remove or clear.
+    /// </summary>
     public class GenericConfigurationElementCollection<T> : ConfigurationElementCollection
         where T : ConfigurationElement, new()
     {
+        public override ConfigurationElementCollectionType CollectionType
+        {
+            get { return ConfigurationElementCollectionType.BasicMap; }
+        }
+
         protected override ConfigurationElement CreateNewElement()
         {
             return new T();
