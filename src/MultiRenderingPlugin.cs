@@ -32,7 +32,9 @@ namespace EPiServer.Research
             RenderRules = new Dictionary<Regex, string>();
 
             if (MultiRenderingSection.Instance == null)
+            {
                 return;
+            }
 
             foreach (RenderingElement rendering in MultiRenderingSection.Instance.Renderings)
             {
