@@ -1,5 +1,3 @@
-using System.Configuration;
-
 namespace EPiServer.Research {
     using System.Configuration;
     using EPiServer.Configuration;
